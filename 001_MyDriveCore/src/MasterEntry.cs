@@ -1,0 +1,6 @@
+namespace MyDriveCore
+{
+    public class MasterEntry : Entry
+    {
+    }
+}

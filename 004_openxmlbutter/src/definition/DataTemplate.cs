@@ -1,0 +1,39 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Xml.Linq;
+using System.Xml;
+
+namespace openxml.butter.definition
+{
+    [Serializable]
+	public class DataTemplate : AbstractTemplateDefinition
+	{
+
+		public DataTemplate ()
+		{
+		}
+
+
+		public DataTemplate (string code, string description ) : base (code, description)
+		{
+		}
+
+        public DataTemplate(StreamReader reader)
+        {
+			XmlReader xmlReader = XmlReader.Create (reader);
+			XElement xmlElement = XElement.Load(reader);
+			Code = xmlElement.Name.LocalName;
+			Description = xmlElement.Attribute ("description").Value;
+        }
+		public void ToStream (StreamWriter stream, List<DataItem> items)
+		{
+			XElement xmlElement = new XElement (Code, new XAttribute("desciption", Description));
+			foreach (var item in items) {
+				xmlElement.Add (new XElement (item.Code, new XAttribute ("description", item.Description), item.Value));
+			}
+			xmlElement.Save (stream);
+		}
+
+    }
+}

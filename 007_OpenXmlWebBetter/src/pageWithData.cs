@@ -1,0 +1,78 @@
+using System;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using Db4objects.Db4o;
+using Db4objects.Db4o.CS;
+using System.Configuration;
+using System.Diagnostics;
+
+namespace OpenXmlWebBetter
+{
+    public class PageWithData :Page
+    {
+        protected IObjectServer _server=null;
+        protected IObjectContainer _db=null;
+
+        protected override void OnInit(EventArgs e)
+        {
+            InitializeComponent();
+            base.OnInit(e);
+        }
+
+        private void InitializeComponent()
+        {
+            this.Init += new EventHandler(PageInit);
+            this.Unload += new EventHandler(PageExit);
+        }
+
+        protected void PageInit(object sender, EventArgs e)
+        {
+            Trace.WriteLine("Init Page");
+            string dbname = ConfigurationManager.AppSettings["DatabaseFileName"];
+            try
+            {
+                    _server = Db4oClientServer.OpenServer(dbname, 0);
+                Trace.WriteLine("Server ouvert");
+                try
+                {
+                    _db = _server.OpenClient();
+                    Trace.WriteLine("Client ouvert");
+                }
+                catch (Exception e2)
+                {
+                    Trace.WriteLine("Pb lors de l'ouverture client : {0} ", e2.Message);
+                    _server.Close();
+                    _server = null;
+                }
+            }
+            catch (Exception e1)
+            {
+                Trace.WriteLine("Impossiblie d'ouvrir le server :{0}", e1.Message);
+                return;
+            }
+
+        }
+        protected void PageExit(object sender, EventArgs e)
+        {
+            Trace.WriteLine("Exit Page");
+            if (_server == null) return;
+            try
+            {
+                if (_db != null) { _db.Close(); _db = null; Trace.WriteLine("Client fermé"); }
+            }
+            catch (Exception ex){Trace.WriteLine("Pb de fermeture client : {0}", ex.Message); }
+            finally
+            {
+                _server.Close();
+
+                _server = null;
+
+                Trace.WriteLine("server fermé!");
+            }
+
+        
+        }
+        
+    }
+}
