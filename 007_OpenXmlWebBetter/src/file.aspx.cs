@@ -75,7 +75,7 @@ namespace OpenXmlWebBetter
             {
                
                 string code = Request.Params["code"];
-                string url = Request.ApplicationPath+"/dav/" + code + ".docx";
+                string url = Request.Url.GetLeftPart(UriPartial.Authority) + Request.ApplicationPath.TrimEnd('/') + "/dav/" + code + ".docx";
 
                 StudioTrace.WriteLine("Url à synchroniser = " + url);
                 HttpWebRequest webrq = (HttpWebRequest)HttpWebRequest.Create(url);
@@ -84,8 +84,7 @@ namespace OpenXmlWebBetter
                 HttpWebResponse wrep = (HttpWebResponse )webrq.GetResponse();
                 Stream webstream = wrep.GetResponseStream();
                 long length = wrep.ContentLength;
-                byte[] bytes = new byte[length];
-                webstream.Read(bytes, 0, (int)length);
+                byte[] bytes = new BinaryReader(webstream).ReadBytes((int)length);
                 webstream.Close();
                 wrep.Close();
                 StudioTrace.WriteLine("taille du flux :" + length);
@@ -94,7 +93,7 @@ namespace OpenXmlWebBetter
                 {
                     StudioTrace.WriteLine("flux vide , abandon code =" + code);
                     Response.StatusCode = 500;
-                    Response.Status = "Flux vide";
+                    Response.StatusDescription = "Flux vide";
                     Response.End();
                     return;
                 }
@@ -110,10 +109,10 @@ namespace OpenXmlWebBetter
                 Response.End();
 
             }
-            catch (Exception e)
+            catch (Exception e) when (!(e is System.Threading.ThreadAbortException))
             {
                 StudioTrace.WriteLine("pb de synchro "+e.Message);
-                Response.Status = "pb de synchro :"+ e.Message;
+                Response.StatusDescription = "pb de synchro :"+ e.Message;
                 Response.StatusCode = 500;
             }
 
@@ -138,7 +137,7 @@ namespace OpenXmlWebBetter
                 {
                     StudioTrace.WriteLine("flux vide , abandon code =" + code);
                     Response.StatusCode = 500;
-                    Response.Status = "Flux vide";
+                    Response.StatusDescription = "Flux vide";
                     Response.End();
                     return;
                 }
@@ -150,7 +149,7 @@ namespace OpenXmlWebBetter
                 {
                     StudioTrace.WriteLine("flux vide , abandon code =" + code);
                     Response.StatusCode = 500;
-                    Response.Status = "Flux vide";
+                    Response.StatusDescription = "Flux vide";
                     bytes = null;
                     Response.End();
                     return;

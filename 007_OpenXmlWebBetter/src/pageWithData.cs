@@ -28,47 +28,47 @@ namespace OpenXmlWebBetter
 
         protected void PageInit(object sender, EventArgs e)
         {
-            Trace.WriteLine("Init Page");
+            System.Diagnostics.Trace.WriteLine("Init Page");
             string dbname = ConfigurationManager.AppSettings["DatabaseFileName"];
             try
             {
                     _server = Db4oClientServer.OpenServer(dbname, 0);
-                Trace.WriteLine("Server ouvert");
+                System.Diagnostics.Trace.WriteLine("Server ouvert");
                 try
                 {
                     _db = _server.OpenClient();
-                    Trace.WriteLine("Client ouvert");
+                    System.Diagnostics.Trace.WriteLine("Client ouvert");
                 }
                 catch (Exception e2)
                 {
-                    Trace.WriteLine("Pb lors de l'ouverture client : {0} ", e2.Message);
+                    System.Diagnostics.Trace.WriteLine("Pb lors de l'ouverture client : {0} ", e2.Message);
                     _server.Close();
                     _server = null;
                 }
             }
             catch (Exception e1)
             {
-                Trace.WriteLine("Impossiblie d'ouvrir le server :{0}", e1.Message);
+                System.Diagnostics.Trace.WriteLine("Impossiblie d'ouvrir le server :{0}", e1.Message);
                 return;
             }
 
         }
         protected void PageExit(object sender, EventArgs e)
         {
-            Trace.WriteLine("Exit Page");
+            System.Diagnostics.Trace.WriteLine("Exit Page");
             if (_server == null) return;
             try
             {
-                if (_db != null) { _db.Close(); _db = null; Trace.WriteLine("Client fermé"); }
+                if (_db != null) { _db.Close(); _db = null; System.Diagnostics.Trace.WriteLine("Client fermé"); }
             }
-            catch (Exception ex){Trace.WriteLine("Pb de fermeture client : {0}", ex.Message); }
+            catch (Exception ex){System.Diagnostics.Trace.WriteLine("Pb de fermeture client : {0}", ex.Message); }
             finally
             {
                 _server.Close();
 
                 _server = null;
 
-                Trace.WriteLine("server fermé!");
+                System.Diagnostics.Trace.WriteLine("server fermé!");
             }
 
         

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
+using System.Xml.Serialization;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.CustomXmlDataProperties;
 using DocumentFormat.OpenXml.Packaging;
@@ -40,6 +41,17 @@ namespace openxml.butter.definition
 
 
         public byte[] BinaryContent { get; set; }
+
+        public List<DocumentDataMember> DataMembers { get; set; } = new List<DocumentDataMember>();
+
+        public List<DataControlAssociation> DataControlAssociations { get; set; } = new List<DataControlAssociation>();
+
+        /// <summary>
+        /// fichier du document, relu puis réécrit par setCustomParts()
+        /// </summary>
+        [XmlIgnore]
+        public Stream File { get; set; }
+
 		public DocumentTemplate ()
 		{
 		}
@@ -52,9 +64,48 @@ namespace openxml.butter.definition
 		}
 
 
+        public void AddTemplate(DataTemplate dt)
+        {
+            DataMembers.Add(new DocumentDataMember(this, dt));
+        }
+
+        public void AssociateDataControl(string controlTag, string dataTemplateCode, string itemCode)
+        {
+            DataTemplate dt = DataMembers.First(m => m.DataTemplate.Code == dataTemplateCode).DataTemplate;
+            DataItem item = dt.Items.First(i => i.Code == itemCode);
+            DataControlAssociations.Add(new DataControlAssociation(this, controlTag, item));
+        }
+
+        /// <summary>
+        /// Remplit le document File avec les modèles de données et les associations
+        /// </summary>
+        public void setCustomParts()
+        {
+            Hashtable hashMembers = new Hashtable();
+            Hashtable hashDataItems = new Hashtable();
+            Hashtable hashControlAssos = new Hashtable();
+            foreach (DocumentDataMember member in DataMembers)
+            {
+                hashMembers[member.DataTemplate.Code] = member.DataTemplate;
+                hashDataItems[member.DataTemplate.Code] = member.DataTemplate.Items;
+            }
+            foreach (DataControlAssociation dca in DataControlAssociations)
+            {
+                hashControlAssos[dca.ControlId] = dca;
+            }
+            MemoryStream fileStream = new MemoryStream();
+            File.CopyTo(fileStream);
+            BinaryContent = fileStream.ToArray();
+            setCustomParts(hashMembers, hashDataItems, hashControlAssos);
+            File.SetLength(0);
+            File.Write(BinaryContent, 0, BinaryContent.Length);
+            File.Flush();
+        }
+
         public void setCustomParts(Hashtable hashMembers, Hashtable hashDataItems, Hashtable hashControlAssos)
         {
-            MemoryStream documentStream = new MemoryStream(BinaryContent);
+            MemoryStream documentStream = new MemoryStream();
+            documentStream.Write(BinaryContent, 0, BinaryContent.Length);
             WordprocessingDocument wDocument = WordprocessingDocument.Open(documentStream, true);
             try
             {
@@ -67,7 +118,7 @@ namespace openxml.butter.definition
                 {
                     Console.WriteLine("cPart " + mainPart.GetIdOfPart(cPart) + "; " + cPart.Uri.ToString() + " - " + cPart.CustomXmlPropertiesPart.DataStoreItem.ItemId);
 
-                    if (!hashMembers.ContainsKey(cPart.CustomXmlPropertiesPart.DataStoreItem.ItemId))
+                    if (!hashMembers.ContainsKey(cPart.CustomXmlPropertiesPart.DataStoreItem.ItemId.Value))
                     {
                         string id = mainPart.GetIdOfPart(cPart);
                         partsList.Add(id);
@@ -205,6 +256,7 @@ namespace openxml.butter.definition
             finally
             {
                 wDocument.Close();
+                BinaryContent = documentStream.ToArray();
                 documentStream.Close();
             }
 
