@@ -52,7 +52,7 @@ namespace OpenXmlBetter.Tests
             Assert.Equal(3, lines.Length);
             Assert.Equal(32, lines[0].Length);
             Assert.NotEqual(lines[0], lines[1]);
-            Assert.Equal("nb : 2/3:66%", lines[2]);
+            Assert.Equal("nb : 2/4:50%", lines[2]);
         }
 
         [Fact]

@@ -48,6 +48,13 @@ namespace OpenXmlBetter.Tests
             return list.Elements().Select(e => e.Element("Code").Value).ToArray();
         }
 
+        // requêtes simultanées : chacune doit trouver la base ouverte
+        static void Simultanes(Action request)
+        {
+            ServicePointManager.DefaultConnectionLimit = 8;
+            System.Threading.Tasks.Parallel.For(0, 8, i => request());
+        }
+
         static HttpStatusCode Status(Action request)
         {
             var ex = Assert.Throws<WebException>(request);
@@ -91,7 +98,7 @@ namespace OpenXmlBetter.Tests
         public void ServiceOpenXmlButterCreeEtRelitLesModeles()
         {
             string[] m = Modeles(Ws7);
-            LectureDesModeles(Ws7, m);
+            Simultanes(() => LectureDesModeles(Ws7, m));
             Assert.Equal(File.ReadAllBytes(Path.Combine(AppDir, "virgin.docx")), Contenu(m[0]));
         }
 
@@ -127,6 +134,7 @@ namespace OpenXmlBetter.Tests
                 Assert.Equal(Site7 + "treeTemplateView.aspx?code=" + doc, props["tree-data-template-url"]);
                 Assert.NotNull(document.MainDocumentPart.DocumentSettingsPart.Settings.GetFirstChild<DocumentFormat.OpenXml.Wordprocessing.AttachedTemplate>());
             }
+            Assert.Equal(HttpStatusCode.InternalServerError, Status(() => Client().DownloadData(Site7 + "file.aspx?code=" + Unique("absent"))));
         }
 
         [Fact]
@@ -155,6 +163,9 @@ namespace OpenXmlBetter.Tests
             client.Headers["Content-Type"] = "application/octet-stream";
             Assert.Equal(HttpStatusCode.InternalServerError, Status(() => client.UploadData(Site7 + "file.aspx?code=" + doc, new byte[0])));
             Assert.Equal(body, Contenu(doc));
+
+            client.Headers["Content-Type"] = "application/octet-stream";
+            Assert.Equal(HttpStatusCode.InternalServerError, Status(() => client.UploadData(Site7 + "file.aspx?code=" + Unique("absent"), body)));
         }
 
         [Fact]
@@ -193,17 +204,20 @@ namespace OpenXmlBetter.Tests
         public void TreeTemplateViewListeModelesEtDonnees()
         {
             string[] m = Modeles(Ws7);
-            string page = Client().DownloadString(Site7 + "treeTemplateView.aspx?code=" + m[0]);
-            Assert.Contains(m[1] + " : Le client", page);
-            Assert.Contains("nom : Nom (" + m[2] + ")", page);
-            Assert.Contains("ville : Ville (", page);
+            Simultanes(() =>
+            {
+                string page = Client().DownloadString(Site7 + "treeTemplateView.aspx?code=" + m[0]);
+                Assert.Contains(m[1] + " : Le client", page);
+                Assert.Contains("nom : Nom (" + m[2] + ")", page);
+                Assert.Contains("ville : Ville (", page);
+            });
         }
 
         [Fact]
         public void WebService1CreeEtRelitLesModeles()
         {
             string[] m = Modeles(Ws6);
-            LectureDesModeles(Ws6, m);
+            Simultanes(() => LectureDesModeles(Ws6, m));
             Assert.Null(Call(Ws6, "getDocumentTemplate", "code", m[0]).Element("BinaryContent"));
         }
 
@@ -212,7 +226,7 @@ namespace OpenXmlBetter.Tests
         {
             string description = Unique("Modele ");
             Call(Ws6, "createDataTemplate", "code", Unique("dt"), "description", description);
-            Assert.Contains("item : " + description + "<br/>", Client().DownloadString("http://127.0.0.1:8006/toto.aspx"));
+            Simultanes(() => Assert.Contains("item : " + description + "<br/>", Client().DownloadString("http://127.0.0.1:8006/toto.aspx")));
         }
     }
 }

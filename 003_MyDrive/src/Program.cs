@@ -24,13 +24,13 @@ namespace MyDrive {
                 maxTaille = fs2Length;
             }
             long nbChunks = 0;
-            long maxIter = maxTaille / buffer_len;
+            long maxIter = (maxTaille + buffer_len - 1) / buffer_len;
             for (long i = 0; i < maxIter; i++) {
                 bool accordible = true;
-                byte[] b1 = new byte[buffer_len];
-                byte[] b2 = new byte[buffer_len];
-                Array.Copy(fs1_buffer, i * buffer_len, b1, 0, buffer_len);
-                Array.Copy(fs2_buffer, i * buffer_len, b2, 0, buffer_len);
+                byte[] b1 = new byte[Math.Min(buffer_len, maxTaille - i * buffer_len)];
+                byte[] b2 = new byte[b1.Length];
+                Array.Copy(fs1_buffer, i * buffer_len, b1, 0, b1.Length);
+                Array.Copy(fs2_buffer, i * buffer_len, b2, 0, b2.Length);
                 string hashFs1 = BitConverter.ToString(md5Hasher.ComputeHash(b1)).Replace("-", "").ToLower();
                 string hashFs2 = BitConverter.ToString(md5Hasher.ComputeHash(b2)).Replace("-", "").ToLower();
                 if (hashFs1.Equals(hashFs2)) {

@@ -3,6 +3,8 @@ using System.ComponentModel;
 using System.Web;
 using System.Web.SessionState;
 using System.Web.UI;
+using Db4objects.Db4o;
+using Db4objects.Db4o.CS;
 
 
 namespace OpenXmlBetterWebTest
@@ -20,6 +22,9 @@ namespace OpenXmlBetterWebTest
 		protected void Application_Start(Object sender, EventArgs e)
 		{
 			System.Console.WriteLine("Démarrage");
+			// the name of the db4o database file (Db4o is an embedded database and data are saved as simple file)
+			// un seul server pour toutes les requêtes : le fichier ne s'ouvre qu'une fois
+			Application["dbserver"] = Db4oClientServer.OpenServer(System.Configuration.ConfigurationManager.AppSettings["DatabaseFileName"], 0);
 		}
  
 		protected void Session_Start(Object sender, EventArgs e)
@@ -54,7 +59,7 @@ namespace OpenXmlBetterWebTest
 
 		protected void Application_End(Object sender, EventArgs e)
 		{
-
+			((IObjectServer)Application["dbserver"]).Close();
 		}
 			
 		private void InitializeComponent()

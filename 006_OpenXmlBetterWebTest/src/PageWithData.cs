@@ -15,14 +15,12 @@ namespace OpenXmlBetterWebTest
 
         protected void PageInit(Object sender, EventArgs e)
         {
-            //nous instancions le server db4o
+            //nous ouvrons un client sur le server db4o de l'application
             System.Console.WriteLine("Init Page");
-            string FileName = System.Configuration.ConfigurationManager.AppSettings["DatabaseFileName"];
-
             try
             {
-                // OpenServer takes two arguments ,the first one is the databaseFileName and the second one the port
-                _server = Db4oClientServer.OpenServer(FileName, 0);
+                // le server est ouvert une seule fois pour l'application (Global)
+                _server = (IObjectServer)Application["dbserver"];
                 System.Console.WriteLine("Server ouvert");
                 
                
@@ -36,7 +34,6 @@ namespace OpenXmlBetterWebTest
                 catch (Exception ex)
                 {
                     System.Console.WriteLine("Pb lors de l'ouverture client : {0} ", ex.Message);
-                    _server.Close();
                     _server = null;
                 }
 
@@ -70,9 +67,8 @@ namespace OpenXmlBetterWebTest
                 }
                 finally
                 {
-                    _server.Close();
                     _server = null;
-                    System.Console.WriteLine("server fermé!");
+                    System.Console.WriteLine("server libéré");
                 }
 
 

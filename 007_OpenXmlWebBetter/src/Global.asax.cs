@@ -24,6 +24,8 @@ namespace OpenXmlWebBetter {
             tfac.treeTemplateUrl = server + ConfigurationManager.AppSettings["tree-data-template-url"];
             //stockage
             Application["webtemplatefactory"]=tfac;
+            //un seul server db4o pour toutes les requêtes : le fichier ne s'ouvre qu'une fois
+            Application["dbserver"] = Db4oClientServer.OpenServer(ConfigurationManager.AppSettings["DatabaseFileName"], 0);
         }
 
         protected void Session_Start(object sender, EventArgs e)
@@ -48,6 +50,7 @@ namespace OpenXmlWebBetter {
 
         protected void Application_End(object sender, EventArgs e)
         {
+            ((IObjectServer)Application["dbserver"]).Close();
         }
     }
 }

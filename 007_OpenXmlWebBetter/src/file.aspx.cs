@@ -83,8 +83,10 @@ namespace OpenXmlWebBetter
                 webrq.Method = "get";
                 HttpWebResponse wrep = (HttpWebResponse )webrq.GetResponse();
                 Stream webstream = wrep.GetResponseStream();
-                long length = wrep.ContentLength;
-                byte[] bytes = new BinaryReader(webstream).ReadBytes((int)length);
+                MemoryStream ms = new MemoryStream();
+                webstream.CopyTo(ms);
+                byte[] bytes = ms.ToArray();
+                long length = bytes.Length;
                 webstream.Close();
                 wrep.Close();
                 StudioTrace.WriteLine("taille du flux :" + length);
@@ -161,9 +163,11 @@ namespace OpenXmlWebBetter
                 Response.StatusCode = 200;
                 Response.End();
             }
-            catch (Exception e)
+            catch (Exception e) when (!(e is System.Threading.ThreadAbortException))
             {
                 StudioTrace.WriteLine("pb save:"+e.Message);
+                Response.StatusDescription = "pb save :" + e.Message;
+                Response.StatusCode = 500;
             }
 
         }
@@ -196,9 +200,11 @@ namespace OpenXmlWebBetter
                 template = null;
                 Response.End();
             }
-            catch (Exception e)
+            catch (Exception e) when (!(e is System.Threading.ThreadAbortException))
             {
                 StudioTrace.WriteLine("pb download:" + e.Message);
+                Response.StatusDescription = "pb download :" + e.Message;
+                Response.StatusCode = 500;
             }
 
 
@@ -227,9 +233,11 @@ namespace OpenXmlWebBetter
                 Response.StatusCode = 200;
                 Response.End();
             }
-            catch (Exception e)
+            catch (Exception e) when (!(e is System.Threading.ThreadAbortException))
             {
                 StudioTrace.WriteLine("pb head:"+e.Message);
+                Response.StatusDescription = "pb head :" + e.Message;
+                Response.StatusCode = 500;
             }
 
         

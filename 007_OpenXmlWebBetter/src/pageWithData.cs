@@ -29,10 +29,9 @@ namespace OpenXmlWebBetter
         protected void PageInit(object sender, EventArgs e)
         {
             System.Diagnostics.Trace.WriteLine("Init Page");
-            string dbname = ConfigurationManager.AppSettings["DatabaseFileName"];
             try
             {
-                    _server = Db4oClientServer.OpenServer(dbname, 0);
+                    _server = (IObjectServer)Application["dbserver"];
                 System.Diagnostics.Trace.WriteLine("Server ouvert");
                 try
                 {
@@ -42,7 +41,6 @@ namespace OpenXmlWebBetter
                 catch (Exception e2)
                 {
                     System.Diagnostics.Trace.WriteLine("Pb lors de l'ouverture client : {0} ", e2.Message);
-                    _server.Close();
                     _server = null;
                 }
             }
@@ -64,11 +62,9 @@ namespace OpenXmlWebBetter
             catch (Exception ex){System.Diagnostics.Trace.WriteLine("Pb de fermeture client : {0}", ex.Message); }
             finally
             {
-                _server.Close();
-
                 _server = null;
 
-                System.Diagnostics.Trace.WriteLine("server fermé!");
+                System.Diagnostics.Trace.WriteLine("server libéré");
             }
 
         

@@ -27,14 +27,12 @@ namespace OpenXmlBetterWebTest.service
 		public WebService1()
 		{
 			System.Console.WriteLine("new Webservice1");
-            // the name of the db4o database file (Db4o is an embedded database and data are saved as simple file)
-            string FileName = System.Configuration.ConfigurationManager.AppSettings["DatabaseFileName"];
             
 
             try
             {
-                // OpenServer takes two arguments ,the first one is the databaseFileName and the second one the port
-                _server = Db4oClientServer.OpenServer(FileName, 0);
+                // le server est ouvert une seule fois pour l'application (Global)
+                _server = (IObjectServer)Application["dbserver"];
                 System.Console.WriteLine("Server ouvert");
 
 
@@ -48,7 +46,6 @@ namespace OpenXmlBetterWebTest.service
                 catch (Exception ex)
                 {
                     System.Console.WriteLine("Pb lors de l'ouverture client : {0} ", ex.Message);
-                    _server.Close();
                     _server = null;
                 }
 
@@ -82,9 +79,8 @@ namespace OpenXmlBetterWebTest.service
                 }
                 finally
                 {
-                    _server.Close();
                     _server = null;
-                    System.Console.WriteLine("server fermé!");
+                    System.Console.WriteLine("server libéré");
                 }
 
                 

@@ -174,10 +174,9 @@ namespace OpenXmlWebBetter.service
         public WebService1()
         {
             Trace.WriteLine("new Webservice1");
-            string dbname = ConfigurationManager.AppSettings["DatabaseFileName"];
             try
             {
-                _server = Db4oClientServer.OpenServer(dbname, 0);
+                _server = (IObjectServer)Application["dbserver"];
                 Trace.WriteLine("Server ouvert");
 
                 try
@@ -189,7 +188,6 @@ namespace OpenXmlWebBetter.service
                 {
                     Trace.WriteLine("Pb lors de l'ouverture client : {0} ", e2.Message);
                     erreur="!" + e2.Message;
-                    _server.Close();
                     _server = null;
                 }
 
@@ -216,9 +214,8 @@ namespace OpenXmlWebBetter.service
             catch (Exception e){Trace.WriteLine("Pb de fermeture client : {0}", e.Message); }
             finally
             {
-                _server.Close();
                 _server = null;
-                Trace.WriteLine("server fermé!");
+                Trace.WriteLine("server libéré");
             }
         }
     }
