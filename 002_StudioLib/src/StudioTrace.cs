@@ -9,8 +9,8 @@ namespace StudioLib
         {
 
 #if TRACE
-            System.DateTime train = System.DateTime.Now;
-            System.Diagnostics.Trace.WriteLine(train.ToShortDateString() + " " + train.ToLongTimeString() + "." + train.Millisecond + " :" + texte);
+            System.DateTime now = System.DateTime.Now;
+            System.Diagnostics.Trace.WriteLine(now.ToShortDateString() + " " + now.ToLongTimeString() + "." + now.Millisecond + " :" + texte);
 #endif
         }
     }

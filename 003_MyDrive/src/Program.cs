@@ -26,7 +26,7 @@ namespace MyDrive {
             long nbChunks = 0;
             long maxIter = (maxTaille + buffer_len - 1) / buffer_len;
             for (long i = 0; i < maxIter; i++) {
-                bool accordible = true;
+                bool identique = true;
                 byte[] b1 = new byte[Math.Min(buffer_len, maxTaille - i * buffer_len)];
                 byte[] b2 = new byte[b1.Length];
                 Array.Copy(fs1_buffer, i * buffer_len, b1, 0, b1.Length);
@@ -36,9 +36,9 @@ namespace MyDrive {
                 if (hashFs1.Equals(hashFs2)) {
                     Console.WriteLine(hashFs1);
                 } else {
-                    accordible = false;
+                    identique = false;
                 }
-                if (accordible) {
+                if (identique) {
                     nbChunks += 1;
                 }
             }

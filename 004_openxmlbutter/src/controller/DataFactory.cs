@@ -518,9 +518,9 @@ namespace openxml.butter.controller
                 }
 						
             }
-            catch (System.Exception sl)
+            catch (System.Exception e)
             {
-                String msg = "Impossible de sauver le modèle , " + sl.Message;
+                String msg = "Impossible de sauver le modèle , " + e.Message;
 
                 StudioTrace.WriteLine(msg);
                 throw new Exception(msg);

@@ -65,10 +65,10 @@ namespace openxml.butter.controller
                     StudioTrace.WriteLine("chgt de type de document");
                     var attachedTemplate = new Word.AttachedTemplate() { Id = "rubanOXB" };
                     var mainPart = document.MainDocumentPart;
-                    var stylePart = mainPart.DocumentSettingsPart;
+                    var settingsPart = mainPart.DocumentSettingsPart;
 
-                    stylePart.Settings.Append(new OpenXmlElement[] { attachedTemplate });
-                    stylePart.AddExternalRelationship("http://schemas.openxmlformats.org/officeDocument/2006/relationships/attachedTemplate", new Uri(SpecialTemplateUrl + "?guid=" + Guid.NewGuid().ToString(), UriKind.Absolute), "rubanOXB");
+                    settingsPart.Settings.Append(new OpenXmlElement[] { attachedTemplate });
+                    settingsPart.AddExternalRelationship("http://schemas.openxmlformats.org/officeDocument/2006/relationships/attachedTemplate", new Uri(SpecialTemplateUrl + "?guid=" + Guid.NewGuid().ToString(), UriKind.Absolute), "rubanOXB");
 
                     mainPart.Document.Save();
                     StudioTrace.WriteLine("modèle attaché");

@@ -181,7 +181,7 @@ namespace openxml.butter.definition
 
                     var props = cc.Elements<SdtProperties>().FirstOrDefault();
                     var sdtContent = cc.Elements<SdtContentRun>().FirstOrDefault();
-                    var dbRemove = props.Elements<DataBinding>().FirstOrDefault();
+                    var dataBinding = props.Elements<DataBinding>().FirstOrDefault();
 
                     var alias = props.Elements<SdtAlias>().FirstOrDefault();
                     var tag = props.Elements<Tag>().FirstOrDefault();
@@ -205,14 +205,14 @@ namespace openxml.butter.definition
                     {
 
                         Console.WriteLine("Content Control {0} associé avec {1}!", code, dca.DataItem.Code);
-                        if (dbRemove != null)
+                        if (dataBinding != null)
                         {
-                            Console.WriteLine("remove db:" + dbRemove.XPath);
-                            props.RemoveChild(dbRemove);
+                            Console.WriteLine("remove db:" + dataBinding.XPath);
+                            props.RemoveChild(dataBinding);
                         }
-                        dbRemove = new DataBinding() { XPath = dca.DataItem.FullPath(), StoreItemId = dca.DataItem.DataTemplate.Code };
-                        props.Append(dbRemove);
-                        Console.WriteLine("création db {0} , XPath : {1}", dbRemove.StoreItemId, dbRemove.XPath);
+                        dataBinding = new DataBinding() { XPath = dca.DataItem.FullPath(), StoreItemId = dca.DataItem.DataTemplate.Code };
+                        props.Append(dataBinding);
+                        Console.WriteLine("création db {0} , XPath : {1}", dataBinding.StoreItemId, dataBinding.XPath);
 
                     }
 
