@@ -180,7 +180,7 @@ namespace OpenXmlWebBetter
                 byte[] bytes;
 
                 StudioTrace.WriteLine("template lu:"+template.Code);
-                bytes = (byte[])template.BinaryContent;
+                bytes = template.BinaryContent;
                 StudioTrace.WriteLine("taille du binaire lu:"+bytes.Length);
                 
                 WebTemplateFactory wtfac = (WebTemplateFactory)Application["webtemplatefactory"];
@@ -220,7 +220,7 @@ namespace OpenXmlWebBetter
                 string code = Request.Params["code"];
                 //récupération du document template avec le code ...
                 DocumentTemplate template = DataFactory.Instance.get<DocumentTemplate>(_db, code);
-                byte[] bytes = (byte[])template.BinaryContent;
+                byte[] bytes = template.BinaryContent;
                 int length = bytes.Length;
                 bytes = null;
                 //response

@@ -410,8 +410,7 @@ namespace openxml.butter.controller
             }
             else
             {
-                DataItem item = (DataItem)res[0];
-                return item;
+                return (DataItem)res[0];
 
             }
         }
@@ -465,8 +464,7 @@ namespace openxml.butter.controller
                 if (res.Count > 1)
                     throw new Exception("Plusieurs définitions répondent aux critères");
 
-                T item = (T)res[0];
-                return item;
+                return (T)res[0];
             }
         }
 

@@ -95,7 +95,6 @@ namespace openxml.butter.controller
                 }
                 StudioTrace.WriteLine("fin du doc");
                 long length = documentStream.Length;
-                b = new byte[length];
                 b = documentStream.ToArray();
                 documentStream.Close();
                 StudioTrace.WriteLine("lecture nouveau binaire :" + length);
